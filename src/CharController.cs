@@ -283,7 +283,9 @@ public class CharController : MonoBehaviour
 
             aboveNonTraversableObject = true;
             belowNonTraversableObject = false;
-
+        }
+        if (hitInfo.collider != null || hitInfo2.collider != null)
+        {
             if (belowNonTraversableObject)
             {
                 if (hitInfo.collider.gameObject.GetComponent<SpriteRenderer>() != null)
@@ -304,7 +306,7 @@ public class CharController : MonoBehaviour
 
         else
         {
-            // Sorting resets whenever the downward ray misses, even if the upward ray hit.
+            // Sorting resets when neither ray hits.
             spr.sortingLayerName = "MidGround";
             spr.sortingOrder = 0;
         }

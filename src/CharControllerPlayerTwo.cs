@@ -148,7 +148,9 @@ public class CharControllerPlayerTwo : MonoBehaviour
         {
             aboveNonTraversableObject = true;
             belowNonTraversableObject = false;
-
+        }
+        if (hit.collider != null || hitTwo.collider != null)
+        {
             if (belowNonTraversableObject)
             {            
                 if (hit.collider.gameObject.GetComponent<SpriteRenderer>() != null)
@@ -173,8 +175,7 @@ public class CharControllerPlayerTwo : MonoBehaviour
         }
         else
         {
-            // This is reached whenever the downward ray misses, including when only the upward ray
-            // hit.
+            // This is reached when neither ray hits.
             spr.sortingLayerName = "MidGround";
             spr.sortingOrder = 0;
         }
@@ -269,7 +270,7 @@ public class CharControllerPlayerTwo : MonoBehaviour
     }
     public void OnCycleLeftBumperDown(InputActionEventData data)
     {
-        Debug.Log("Bumper Right");
+        Debug.Log("Bumper Left");
     }
     public void OnInteractButtonDown(InputActionEventData data)
     {
