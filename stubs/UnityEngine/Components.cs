@@ -28,9 +28,10 @@ namespace UnityEngine
             {
                 for (Transform t = transform; t != null; t = t.parent)
                 {
-                    if (t.GetComponent<Rigidbody2D>() != null)
+                    Rigidbody2D body = t.GetComponent<Rigidbody2D>();
+                    if (body != null)
                     {
-                        return t.GetComponent<Rigidbody2D>();
+                        return body;
                     }
                 }
                 return null;
