@@ -250,8 +250,9 @@ public class CharController : MonoBehaviour
 
             // This runs before inputVec is rebuilt, so the animation reads the raw stick input.
             UpdateAnimation(aInput);
-            inputVec = Quaternion.Euler(lookVec) * new Vector2(aInput.x, aInput.y);
-            rightInputVec = Quaternion.Euler(lookVec) * new Vector2(aRightInput.x, aRightInput.y);
+            // The look vector's x and y point along the camera's screen-up, so the stick turns with the camera.
+            inputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)lookVec) * new Vector2(aInput.x, aInput.y);
+            rightInputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)lookVec) * new Vector2(aRightInput.x, aRightInput.y);
             moveSpeed = UpdateMovement(); // player movement function called here
 
 
@@ -575,7 +576,13 @@ public class CharController : MonoBehaviour
 
     public void OnDisable()
     {
+        player.RemoveInputEventDelegate(OnLightAtkButtonDown);
+        player.RemoveInputEventDelegate(OnToolButtonDown);
         player.RemoveInputEventDelegate(OnInteractButtonDown);
+        player.RemoveInputEventDelegate(OnDodgeButtonDown);
+        player.RemoveInputEventDelegate(OnPauseButtonDown);
+        player.RemoveInputEventDelegate(OnCycleRightBumperDown);
+        player.RemoveInputEventDelegate(OnCycleLeftBumperDown);
     }
 
 

@@ -52,6 +52,17 @@ public class CharControllerPlayerTwo : MonoBehaviour
         InputController.Instance.OnButtonDown(player, "CycleLeft", OnCycleLeftBumperDown);
     }
 
+    private void OnDisable()
+    {
+        player.RemoveInputEventDelegate(OnLightAtkButtonDown);
+        player.RemoveInputEventDelegate(OnToolButtonDown);
+        player.RemoveInputEventDelegate(OnInteractButtonDown);
+        player.RemoveInputEventDelegate(OnDodgeButtonDown);
+        player.RemoveInputEventDelegate(OnPauseButtonDown);
+        player.RemoveInputEventDelegate(OnCycleRightBumperDown);
+        player.RemoveInputEventDelegate(OnCycleLeftBumperDown);
+    }
+
     public void GetRequiredComponentsForPlayer()
     {        
         player = InputController.Instance.GetPlayer(playerID);
@@ -122,9 +133,10 @@ public class CharControllerPlayerTwo : MonoBehaviour
             }
             UpdateAnimation(leftStick);
 
-            inputVec = Quaternion.Euler(dir) * new Vector2(leftStick.x, leftStick.y);
+            // The look vector's x and y point along the camera's screen-up, so the stick turns with the camera.
+            inputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)dir) * new Vector2(leftStick.x, leftStick.y);
 
-            rightInputVec = Quaternion.Euler(dir) * new Vector2(rightStick.x, rightStick.y);
+            rightInputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)dir) * new Vector2(rightStick.x, rightStick.y);
             // Holds the raw stick magnitude, not the clamped speed.
             moveSpeed = UpdateMovement();            
         }

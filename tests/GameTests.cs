@@ -144,6 +144,11 @@ public class GameTests
         Assert.Equal(new[] { "L-ATTACK", "Tool button", "DODGE BUTTON", "Bumper Right", "Bumper Left" }, Printed());
         Type("0 OpenMenu", "wait 0.02");
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+
+        Play();
+        Printed();
+        Type("0 LightAttack", "0 HeavyAttack", "0 Dodge", "0 CycleRight", "0 CycleLeft");
+        Assert.Equal(new[] { "L-ATTACK", "Tool button", "DODGE BUTTON", "Bumper Right", "Bumper Left" }, Printed());
     }
 
     [Fact]
@@ -166,6 +171,9 @@ public class GameTests
         Assert.Equal(-0.8, three.rb.velocity.x, 2);
         Assert.Equal(CharControllerPlayerTwo.FaceDirection.West, three.faceDirection);
         Assert.True(three.spr.flipX);
+        Find<Camera>().transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+        Type("2 move 0 1", "wait 0.1");
+        Assert.Equal((-0.8, 0.0), (Math.Round(three.rb.velocity.x, 3), Math.Round(three.rb.velocity.y, 3)));
         Printed();
         Type("2 Interaction", "2 LightAttack", "2 HeavyAttack", "2 Dodge", "2 CycleRight", "2 CycleLeft");
         Assert.Equal(new[] { "Interact", "L-ATTACK", "Tool button", "DODGE BUTTON", "Bumper Right", "Bumper Left" }, Printed());

@@ -39,6 +39,7 @@ namespace UnityEngine
         }
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
+        public static Vector3 up => new Vector3(0f, 1f, 0f);
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 
         /// <summary>
@@ -95,6 +96,23 @@ namespace UnityEngine
         }
 
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
+
+        /// <summary>
+        /// The shortest turn from one direction to the other; opposite directions turn half round.
+        /// </summary>
+        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+        {
+            Vector3 from = Vector3.Normalize(fromDirection);
+            Vector3 to = Vector3.Normalize(toDirection);
+            Vector3 axis = Cross(from, to);
+            float dot = from.x * to.x + from.y * to.y + from.z * to.z;
+            float angle = (float)(Math.Atan2(axis.magnitude, dot) * 180.0 / Math.PI);
+            if (axis.magnitude < 1e-6f)
+            {
+                axis = Cross(from, Math.Abs(from.x) < 0.9f ? new Vector3(1f, 0f, 0f) : new Vector3(0f, 1f, 0f));
+            }
+            return AngleAxis(angle, axis);
+        }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
