@@ -29,7 +29,7 @@ public class CharController : MonoBehaviour
     public AudioClip deathAudio;
     bool runOnlyOnce;
 
-    public UnityEngine.Experimental.Rendering.Universal.Light2D playerLight;
+    public Light2D playerLight;
 
    
     protected float startingOuterRadius;
