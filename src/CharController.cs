@@ -251,8 +251,8 @@ public class CharController : MonoBehaviour
             // This runs before inputVec is rebuilt, so the animation reads the raw stick input.
             UpdateAnimation(aInput);
             // The look vector's x and y point along the camera's screen-up, so the stick turns with the camera.
-            inputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)lookVec) * new Vector2(aInput.x, aInput.y);
-            rightInputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)lookVec) * new Vector2(aRightInput.x, aRightInput.y);
+            inputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)lookVec) * aInput;
+            rightInputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)lookVec) * aRightInput;
             moveSpeed = UpdateMovement(); // player movement function called here
 
 

@@ -134,9 +134,9 @@ public class CharControllerPlayerTwo : MonoBehaviour
             UpdateAnimation(leftStick);
 
             // The look vector's x and y point along the camera's screen-up, so the stick turns with the camera.
-            inputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)dir) * new Vector2(leftStick.x, leftStick.y);
+            inputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)dir) * leftStick;
 
-            rightInputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)dir) * new Vector2(rightStick.x, rightStick.y);
+            rightInputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)dir) * rightStick;
             // Holds the raw stick magnitude, not the clamped speed.
             moveSpeed = UpdateMovement();            
         }
