@@ -173,7 +173,7 @@ public class CharController : MonoBehaviour
 	
         if (canMove == false)
 		{
-            inputVec = new Vector2(0f, 0f);
+            inputVec = Vector2.zero;
             anim.SetBool("Idle", true);
             
         }
@@ -512,7 +512,7 @@ public class CharController : MonoBehaviour
 
     void LockMovement()
     {
-        inputVec = new Vector3(0f, 0f, 0f);
+        inputVec = Vector2.zero;
     }
 
     void LockAction()

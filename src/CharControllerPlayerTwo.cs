@@ -88,7 +88,7 @@ public class CharControllerPlayerTwo : MonoBehaviour
         // While movement is disabled, input is cleared every frame so the Idle state holds.
         if(!canMove)
         {
-            inputVec = new Vector2(0f, 0f);
+            inputVec = Vector2.zero;
             anim.SetBool("Idle", true);
         }
     }
@@ -361,7 +361,7 @@ public class CharControllerPlayerTwo : MonoBehaviour
     void LockMovement()
     {
         // FixedUpdate rewrites inputVec every step unless isBusy is set.
-        inputVec = new Vector3(0f, 0f, 0f);
+        inputVec = Vector2.zero;
     }
     void LockAction()
     {
