@@ -95,7 +95,7 @@ public class CharControllerPlayerTwo : MonoBehaviour
 
     private void FixedUpdate()
     {
-        Vector3 dir = Quaternion.AngleAxis(-45f, sceneCamera.transform.right) * sceneCamera.transform.forward;
+        Vector3 lookVec = Quaternion.AngleAxis(-45f, sceneCamera.transform.right) * sceneCamera.transform.forward;
         if (!isBusy)
         {               
             Vector2 leftStick = InputController.Instance.GetAxis(player);
@@ -134,9 +134,9 @@ public class CharControllerPlayerTwo : MonoBehaviour
             UpdateAnimation(leftStick);
 
             // The look vector's x and y point along the camera's screen-up, so the stick turns with the camera.
-            inputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)dir) * leftStick;
+            inputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)lookVec) * leftStick;
 
-            rightInputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)dir) * rightStick;
+            rightInputVec = Quaternion.FromToRotation(Vector3.up, (Vector2)lookVec) * rightStick;
             // Holds the raw stick magnitude, not the clamped speed.
             moveSpeed = UpdateMovement();            
         }
@@ -236,14 +236,14 @@ public class CharControllerPlayerTwo : MonoBehaviour
     /// </summary>
     private float UpdateMovement()
     {
-        Vector3 velocity = inputVec;
-        if (velocity.magnitude > 1f)
+        Vector3 direction = inputVec;
+        if (direction.magnitude > 1f)
         {
-            velocity.Normalize();
+            direction.Normalize();
         }
         if (canMove)
         {
-            newVelocity = velocity * runSpeed;
+            newVelocity = direction * runSpeed;
             rb.velocity = newVelocity;
         }
         else
